@@ -49,7 +49,7 @@ namespace garreno
 
         unsafe private Int32 MarhsalCallToDefaultAppDomain(IntPtr functionToCall)
         {
-            return Module1.yg((std.ar*) functionToCall.ToPointer());
+            return Module1.yg((std.NativeClassBlock*) functionToCall.ToPointer());
         }
 
         private BraneZaAppDomainManager()

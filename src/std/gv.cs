@@ -19,7 +19,7 @@ namespace std
         [SpecialName]
         public unsafe static void Destroy(NativeClassBlock* block)
         {
-            Module1.li((ar*)block);
+            Module1.li(block);
         }
     }
 
