@@ -58,6 +58,16 @@ namespace msclr.interop
         /// </summary>
         private unsafe sbyte* _ptr;
 
+        /// <summary>
+        /// Allocates a null-terminated ANSI copy in unmanaged memory and writes its address to the
+        /// caller's pointer; the caller must not use that pointer after this object is disposed.
+        /// </summary>
+        public unsafe NativeBuffer(sbyte** _to_object, string _from_object)
+        {
+            _ptr = (sbyte*)Marshal.StringToHGlobalAnsi(_from_object).ToPointer();
+            *_to_object = _ptr;
+        }
+
         private unsafe void InternalDispose()
         {
             Module1.abf((void*)_ptr);
