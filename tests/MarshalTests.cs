@@ -29,6 +29,9 @@ namespace Program.Tests
 
                 Assert.Equal("Grüße", Marshal.PtrToStringUni((IntPtr)unicode));
                 Assert.Equal("plain text", Marshal.PtrToStringAnsi((IntPtr)ansi));
+
+                // The using block disposes the context a second time.
+                context.Dispose();
             }
         }
 

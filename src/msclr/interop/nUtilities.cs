@@ -25,7 +25,7 @@ namespace msclr.interop
         private void InternalDispose()
         {
             // Only entries that implement IDisposable are released; the list itself is not
-            // cleared, so a second Dispose would release them again.
+            // cleared, so a second Dispose reaches them again and each must free only once.
             foreach (object item in _clean_up_list)
             {
                 IDisposable disposable = item as IDisposable;
@@ -54,7 +54,8 @@ namespace msclr.interop
     internal class NativeBuffer : context_node_base, IDisposable
     {
         /// <summary>
-        /// Native buffer released through Module1.abf on either dispose path.
+        /// Native buffer released through Module1.abf on either dispose path, then cleared so
+        /// that a second dispose frees nothing.
         /// </summary>
         private unsafe sbyte* _ptr;
 
@@ -88,6 +89,7 @@ namespace msclr.interop
             {
                 this.InternalDispose();
             }
+            _ptr = null;
         }
 
         public void Dispose()
@@ -114,9 +116,12 @@ namespace msclr.interop
 
         private void InternalDispose()
         {
-            // A zero handle is never passed to FreeHGlobal.
+            // The handle is cleared once freed, so a second dispose frees nothing.
             if (_ip != IntPtr.Zero)
+            {
                 Marshal.FreeHGlobal(_ip);
+                _ip = IntPtr.Zero;
+            }
         }
 
         /// <summary>
