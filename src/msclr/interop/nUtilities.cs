@@ -71,7 +71,7 @@ namespace msclr.interop
 
         private unsafe void InternalDispose()
         {
-            Module1.abf((void*)_ptr);
+            Module1.abf(_ptr);
         }
 
         /// <summary>
@@ -83,7 +83,7 @@ namespace msclr.interop
         {
             if (disposing)
             {
-                Module1.abf((void*)_ptr);
+                Module1.abf(_ptr);
             }
             else
             {
