@@ -39,7 +39,6 @@ class SpecificationsAssemblyResolver : IDisposable
         {
             // Any load error, such as a missing file or bad path, results in null so the runtime
             // reports its usual load failure.
-            ;
         }
         return null;
     }
